@@ -1,0 +1,64 @@
+using Anywhere2Go.Library;
+using Claimdi.WCF.Consumer.com.melvilor.mtiilertu;
+using ClaimDi.Business.Master;
+using ClaimDi.DataAccess.Object.API;
+using System;
+using System.Web;
+
+namespace Claimdi.WCF.Consumer
+{
+    public class ILertU : Authorization, IILertU
+    {
+        public ILertU() {
+            Authorize();
+            _authenStatus = true;
+        }
+
+        public BaseResult<ILertUResponse> LertRoadSide(ILertURequest request)
+        {
+            BaseResult<ILertUResponse> returnResult = new BaseResult<ILertUResponse>();
+            try
+            {
+                if (_authenStatus == true)
+                {
+                    ILertULogic iLertULogic = new ILertULogic();
+                    returnResult = iLertULogic.AddILertULogRoadSide(request);
+                }
+                else
+                {
+                    returnResult.Unauthorized();
+                }
+            }
+            catch (Exception ex)
+            {
+                returnResult.SystemError(ex);
+            }
+
+            return returnResult;
+        }
+
+        public BaseResult<ILertUResponse> LertCarAccident(ILertURequest request)
+        {
+            BaseResult<ILertUResponse> returnResult = new BaseResult<ILertUResponse>();
+            try
+            {
+                if (_authenStatus == true)
+                {
+                    Service iLevelU = new Service();
+                    ILertULogic iLertULogic = new ILertULogic();
+                    returnResult = iLertULogic.AddILertULogAccident(request, iLevelU);
+                }
+                else
+                {
+                    returnResult.Unauthorized();
+                }
+            }
+            catch (Exception ex)
+            {
+                returnResult.SystemError(ex);
+            }
+            return returnResult;
+        }
+
+    }
+}

@@ -1,4 +1,3 @@
-using Anywhere2Go.DataAccess.Object.API;
 using Anywhere2Go.Library;
 using Anywhere2Go.Library.Image;
 using Anywhere2Go.Library.Upload;

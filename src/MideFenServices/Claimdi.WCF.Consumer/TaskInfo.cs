@@ -5,7 +5,7 @@ using System.ServiceModel;
 using System.ServiceModel.Activation;
 using System.ServiceModel.Web;
 using System.Web;
-using MideFen.Library;
+using Anywhere2Go.Library;
 using System.IO;
 using ClaimDi.DataAccess.Entity;
 
@@ -66,7 +66,7 @@ namespace Claimdi.WCF.Consumer
                     }
 
                     // Validate Entity
-                    var entity = MideFen.Library.DataAnnotation.ValidateEntity<APIPolicyUploadImage>(request);
+                    var entity = Anywhere2Go.Library.DataAnnotation.ValidateEntity<APIPolicyUploadImage>(request);
                     if (entity.HasError)
                     {
                         ret.StatusCode = "405";
@@ -84,7 +84,7 @@ namespace Claimdi.WCF.Consumer
                     }
                     else
                     {
-                        DateTime? datetaken = new DateTime?(!string.IsNullOrEmpty(request.PictureDateTaken) ? MideFen.Library.DateExtension.ConvertStringToDateTime(request.PictureDateTaken, "yyyy-MM-dd HH:mm:ss").Value : DateTime.Now);
+                        DateTime? datetaken = new DateTime?(!string.IsNullOrEmpty(request.PictureDateTaken) ? Anywhere2Go.Library.DateExtension.ConvertStringToDateTime(request.PictureDateTaken, "yyyy-MM-dd HH:mm:ss").Value : DateTime.Now);
                         var watermarkImage = System.Web.Hosting.HostingEnvironment.MapPath("~/Watermark/watermark_default_v2.png");
                         ImageAddWaterMark img = new ImageAddWaterMark(watermarkImage, datetaken, "1");
                         Stream imageStream = file.InputStream;
@@ -113,13 +113,13 @@ namespace Claimdi.WCF.Consumer
                         //Upload Picture file.
                         if (request.PictureTypeId == PictureDrivingLicenseCode)
                         {
-                            byte[] bytes = MideFen.Library.Image.ImageTransformer.RealStreamToBytes(imageStream);
-                            filename = MideFen.Library.Upload.UploadImage.Upload(bytes, request.TaskId, request.PictureTypeId, type, dir);
+                            byte[] bytes = Anywhere2Go.Library.Image.ImageTransformer.RealStreamToBytes(imageStream);
+                            filename = Anywhere2Go.Library.Upload.UploadImage.Upload(bytes, request.TaskId, request.PictureTypeId, type, dir);
                         }
                         else
                         {   
-                            img.FileImage = MideFen.Library.Image.ImageTransformer.StreamToImage(imageStream, true);
-                            filename = MideFen.Library.Upload.UploadImage.Upload(img.BytesWatermark, request.TaskId, request.PictureTypeId, type, dir); 
+                            img.FileImage = Anywhere2Go.Library.Image.ImageTransformer.StreamToImage(imageStream, true);
+                            filename = Anywhere2Go.Library.Upload.UploadImage.Upload(img.BytesWatermark, request.TaskId, request.PictureTypeId, type, dir); 
                         }
                         
 

@@ -1,4 +1,4 @@
-using MideFen.DataAccess.Object;
+using Anywhere2Go.DataAccess.Object;
 using ClaimDi.Business;
 using ClaimDi.Business.Master;
 using ClaimDi.DataAccess.Logic.Master.DataAccess;

@@ -1,0 +1,1 @@
+<%@ Application Codebehind="Global.asax.cs" Inherits="Claimdi.WCF.Consumer.Global" Language="C#" %>

@@ -16,6 +16,7 @@ if [ "$site" != "$source_site" ]; then
 fi
 export RUNDIR=$(mktemp -d)
 trap 'kill $(jobs -p) 2>/dev/null; wait; rm -rf "$RUNDIR"' EXIT
+trap exit INT TERM
 mod-mono-server4 --port "$BACKEND" --address 127.0.0.1 --applications "/:$site" --nonstop &
 apache2 -f "$root/host/httpd.conf" -DFOREGROUND &
 echo "ClaimDi back end on http://127.0.0.1:$PORT/"

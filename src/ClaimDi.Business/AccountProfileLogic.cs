@@ -37,7 +37,7 @@ namespace ClaimDi.Business
             var ret = new BaseResult<APIAccountSignupResponse>();
             if (IsInvalid(ret, request))
                 return ret;
-            if (Db.First<APIAccountInfoResponse>(AccountFields + "WHERE Email = @p0", request.Email) != null)
+            if (FindByEmail(request.Email) != null)
                 return ret.Fail("409", "อีเมลนี้ถูกใช้แล้ว (This e-mail is already signed up.)");
             string accId = Db.NewId();
             Db.Execute("INSERT INTO Account (AccId, Email, PasswordHash, FirstName, LastName, Tel, App, CreateDate) VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7)",
@@ -119,7 +119,7 @@ namespace ClaimDi.Business
             var ret = new BaseResult<bool?>();
             if (IsInvalid(ret, request))
                 return ret;
-            var account = Db.First<APIAccountInfoResponse>(AccountFields + "WHERE Email = @p0", request.Email);
+            var account = FindByEmail(request.Email);
             if (account == null)
                 return ret.Fail("404", NotFound);
             SendMail(account.Email, "ClaimDi: ยืนยันอีเมล (Verify your e-mail)",
@@ -133,7 +133,7 @@ namespace ClaimDi.Business
             var ret = new BaseResult<bool?>();
             if (IsInvalid(ret, request))
                 return ret;
-            var account = Db.First<APIAccountInfoResponse>(AccountFields + "WHERE Email = @p0", request.Email);
+            var account = FindByEmail(request.Email);
             if (account == null)
                 return ret.Fail("404", NotFound);
             string password = Guid.NewGuid().ToString("N").Substring(0, 8);
@@ -169,6 +169,11 @@ namespace ClaimDi.Business
             var ret = new BaseResult<bool?>();
             int rows = Db.Execute("DELETE FROM Device WHERE AccId = @p0 AND Token = @p1", accId, token);
             return Done(ret, rows, "404", "ไม่พบอุปกรณ์ (Device not found.)");
+        }
+
+        private static APIAccountInfoResponse FindByEmail(string email)
+        {
+            return Db.First<APIAccountInfoResponse>(AccountFields + "WHERE Email = @p0", email);
         }
 
         private static string Hash(string password)

@@ -12,6 +12,7 @@ namespace ClaimDi.Business
     {
         private const string AccountFields = "SELECT AccId, Email, FirstName, LastName, Tel, ImageLink, App FROM Account ";
         private const string NotFound = "ไม่พบบัญชีผู้ใช้ (Account not found.)";
+        private const string EmailTaken = "อีเมลนี้ถูกใช้แล้ว (This e-mail is already signed up.)";
 
         public AccountProfileLogic() : base("th")
         {
@@ -38,7 +39,7 @@ namespace ClaimDi.Business
             if (IsInvalid(ret, request))
                 return ret;
             if (FindByEmail(request.Email) != null)
-                return ret.Fail("409", "อีเมลนี้ถูกใช้แล้ว (This e-mail is already signed up.)");
+                return ret.Fail("409", EmailTaken);
             string accId = Db.NewId();
             Db.Execute("INSERT INTO Account (AccId, Email, PasswordHash, FirstName, LastName, Tel, App, CreateDate) VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7)",
                 accId, request.Email, Hash(request.Password), request.FirstName, request.LastName, request.Tel, app, DateTime.Now);
@@ -73,6 +74,8 @@ namespace ClaimDi.Business
             string query = AccountFields + "WHERE " + idColumn + " = @p0";
             if (Db.First<APIAccountSigninResponse>(query, id) == null)
             {
+                if (FindByEmail(email) != null)
+                    return ret.Fail("409", EmailTaken);
                 Db.Execute("INSERT INTO Account (AccId, " + idColumn + ", Email, FirstName, LastName, App, CreateDate) VALUES (@p0, @p1, @p2, @p3, @p4, 'ClaimDi', @p5)",
                     Db.NewId(), id, email, firstName, lastName, DateTime.Now);
             }

@@ -88,7 +88,7 @@ namespace ClaimDi.Business
             string reason = car == null ? "ไม่พบรถ (Car not found.)"
                 : car.PolicyNo != request.PolicyNo ? "เลขกรมธรรม์ไม่ตรงกัน (The policy number does not match.)"
                 : car.InsurerId != request.InsurerId ? "บริษัทประกันไม่ตรงกัน (The insurer does not match.)"
-                : !(DateExtension.ConvertStringToDateTime(car.PolicyEndDate, Db.DateFormat) >= DateTime.Now) ? "กรมธรรม์หมดอายุ (The policy has ended.)"
+                : !((DateExtension.ConvertStringToDateTime(car.PolicyEndDate, Db.DateFormat) ?? DateExtension.ConvertStringToDateTime(car.PolicyEndDate, "yyyy-MM-dd")?.AddDays(1)) >= DateTime.Now) ? "กรมธรรม์หมดอายุ (The policy has ended.)"
                 : null;
             ret.Result = new K4KResult { IsValid = reason == null, Reason = reason };
             return ret;
@@ -150,6 +150,7 @@ namespace ClaimDi.Business
             if (IsInvalid(ret, request))
                 return ret;
             int rows = Db.Execute("UPDATE RequestK4KLog SET Status = 'CANCELLED' WHERE TokenId = @p0 AND Status IN (@p1, @p2)", request.TokenId, Open, Matched);
+            Db.Execute("UPDATE RequestK4KLog SET Status = @p1, MatchTokenId = NULL, IsAccept = 0 WHERE MatchTokenId = @p0 AND Status = @p2", request.TokenId, Open, Matched);
             return Done(ret, rows, "404", "ไม่พบ Token ที่ยกเลิกได้ (No token that can be cancelled.)");
         }
 

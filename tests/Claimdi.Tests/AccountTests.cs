@@ -39,6 +39,9 @@ public class AccountTests(SiteFixture site)
         var line = site.Post("user/signin_by_line", new { LineId = facebookId }).Result().Str("AccId");
         Assert.NotEqual(first, line);
         Assert.Equal(line, site.Post("user/signin_by_line", new { LineId = facebookId }).Result().Str("AccId"));
+        string taken = NewEmail();
+        site.Post("user/signup", new { Email = taken, Password = "pw", FirstName = "S" });
+        Assert.Equal("409", site.Post("user/signin_by_line", new { LineId = Guid.NewGuid().ToString("N"), Email = taken }).Status());
     }
 
     [Fact]

@@ -68,6 +68,11 @@ public class K4KTests(SiteFixture site)
         Assert.Equal("404", site.Post("k4k/cancel_token", new { TokenId = one.Token }, SiteFixture.Key).Status());
         Assert.Equal("409", site.Post("k4k/update_matching", new { TokenId = one.Token, MatchTokenId = two.Token }, SiteFixture.Key).Status());
         Assert.Equal("404", site.Post("k4k/update_matching", new { TokenId = "no-such-token", MatchTokenId = two.Token }, SiteFixture.Key).Status());
+
+        var three = Side("6กข 3", "INS01");
+        site.Post("k4k/update_matching", new { TokenId = two.Token, MatchTokenId = three.Token }, SiteFixture.Key);
+        site.Post("k4k/cancel_token", new { TokenId = three.Token }, SiteFixture.Key);
+        Assert.Equal("OPEN", site.Get("k4k/k4k_matching/" + two.Token, SiteFixture.Key).Result().Str("Status"));
     }
 
     [Fact]
@@ -76,6 +81,7 @@ public class K4KTests(SiteFixture site)
         string accId = site.SignUp();
         string carId = site.AddCar(accId, "7กข 1");
         string ended = site.AddCar(accId, "7กข 2", "2020-01-01 00:00:00");
+        string endsToday = site.AddCar(accId, "7กข 3", DateTime.Now.ToString("yyyy-MM-dd"));
         string Reason(string car, string policyNo, string insurerId) =>
             site.Post("k4k/validate_policy", new { CarId = car, PolicyNo = policyNo, InsurerId = insurerId }, SiteFixture.Key).Result().GetProperty("Reason").GetString() ?? "valid";
 
@@ -83,6 +89,7 @@ public class K4KTests(SiteFixture site)
         Assert.Contains("policy number", Reason(carId, "POL-OTHER", "INS01"));
         Assert.Contains("insurer", Reason(carId, "POL-7กข 1", "INS02"));
         Assert.Contains("ended", Reason(ended, "POL-7กข 2", "INS01"));
+        Assert.Equal("valid", Reason(endsToday, "POL-7กข 3", "INS01"));
     }
 
     [Fact]

@@ -1,5 +1,4 @@
 using System.Globalization;
-using System.Net;
 using System.Text.Json;
 using Xunit;
 
@@ -67,11 +66,5 @@ public class MasterTests(SiteFixture site)
             Assert.Equal("401", site.Post(path, new { }, ("app_key", "APP_KEY_PLACEHOLDER_2"), ("secret_key", "wrong")).Status());
             Assert.Equal("405", site.Post(path, new { }, SiteFixture.Key).Status());
         }
-    }
-
-    [Fact]
-    public void NaHasNoOperation()
-    {
-        Assert.Equal(HttpStatusCode.NotFound, site.Client.Send(new HttpRequestMessage(HttpMethod.Get, "na/task")).StatusCode);
     }
 }

@@ -19,7 +19,7 @@ namespace ClaimDi.Business.Master
                 return ret.Fail("404", NotFound);
             Db.Execute("INSERT INTO Car (CarId, AccId, CarRegis, ProvinceId, Brand, Model, CarTypeId, PolicyNo, InsurerId) " +
                 "SELECT @p0, @p1, CarRegis, ProvinceId, Brand, Model, CarTypeId, PolicyNo, InsurerId FROM Task t WHERE TaskId = @p2 " +
-                "AND NOT EXISTS (SELECT 1 FROM Car c WHERE c.AccId = @p1 AND c.CarRegis = t.CarRegis)", Db.NewId(), request.AccId, request.QRCode);
+                "AND t.CarRegis <> '' AND NOT EXISTS (SELECT 1 FROM Car c WHERE c.AccId = @p1 AND c.CarRegis = t.CarRegis)", Db.NewId(), request.AccId, request.QRCode);
             ret.Result = true;
             return ret;
         }

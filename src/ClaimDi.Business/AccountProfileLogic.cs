@@ -42,7 +42,7 @@ namespace ClaimDi.Business
                 return ret.Fail("409", EmailTaken);
             string accId = Db.NewId();
             Db.Execute("INSERT INTO Account (AccId, Email, PasswordHash, FirstName, LastName, Tel, App, CreateDate) VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7)",
-                accId, request.Email, Hash(request.Password), request.FirstName, request.LastName, request.Tel, app, DateTime.Now);
+                accId, request.Email, SaltedHash(request.Password), request.FirstName, request.LastName, request.Tel, app, DateTime.Now);
             ret.Result = new APIAccountSignupResponse { AccId = accId };
             return ret;
         }
@@ -52,7 +52,8 @@ namespace ClaimDi.Business
             var ret = new BaseResult<APIAccountSigninResponse>();
             if (IsInvalid(ret, request))
                 return ret;
-            ret.Result = Db.First<APIAccountSigninResponse>(AccountFields + "WHERE Email = @p0 AND PasswordHash = @p1", request.Email, Hash(request.Password));
+            var account = FindByEmail(request.Email);
+            ret.Result = account != null && IsPassword(request.Password, account.AccId) ? Db.First<APIAccountSigninResponse>(AccountFields + "WHERE AccId = @p0", account.AccId) : null;
             return ret.Result == null ? ret.Fail("401", "อีเมลหรือรหัสผ่านไม่ถูกต้อง (Wrong e-mail or password.)") : ret;
         }
 
@@ -104,7 +105,7 @@ namespace ClaimDi.Business
             var ret = new BaseResult<bool?>();
             if (IsInvalid(ret, request))
                 return ret;
-            int rows = Db.Execute("UPDATE Account SET PasswordHash = @p2 WHERE AccId = @p0 AND PasswordHash = @p1", request.AccId, Hash(request.OldPassword), Hash(request.NewPassword));
+            int rows = IsPassword(request.OldPassword, request.AccId) ? Db.Execute("UPDATE Account SET PasswordHash = @p1 WHERE AccId = @p0", request.AccId, SaltedHash(request.NewPassword)) : 0;
             return Done(ret, rows, "401", "รหัสผ่านเดิมไม่ถูกต้อง (Wrong old password.)");
         }
 
@@ -140,7 +141,7 @@ namespace ClaimDi.Business
             if (account == null)
                 return ret.Fail("404", NotFound);
             string password = Guid.NewGuid().ToString("N").Substring(0, 8);
-            Db.Execute("UPDATE Account SET PasswordHash = @p1 WHERE AccId = @p0", account.AccId, Hash(password));
+            Db.Execute("INSERT OR REPLACE INTO PasswordReset (AccId, PasswordHash) VALUES (@p0, @p1)", account.AccId, SaltedHash(password));
             SendMail(account.Email, "ClaimDi: รหัสผ่านใหม่ (Your new password)",
                 string.Format("เรียน {0} {1}\r\nรหัสผ่านใหม่ของคุณ (Your new password): {2}", account.FirstName, account.LastName, password));
             ret.Result = true;
@@ -179,6 +180,39 @@ namespace ClaimDi.Business
             return Db.First<APIAccountInfoResponse>(AccountFields + "WHERE Email = @p0", email);
         }
 
+        /// <summary>Whether the password is the account's, or the one that forgot password mailed last; either is then its password, hashed anew.</summary>
+        private static bool IsPassword(string password, string accId)
+        {
+            foreach (string table in new[] { "Account", "PasswordReset" })
+            {
+                string[] hash = Convert.ToString(Db.Scalar("SELECT PasswordHash FROM " + table + " WHERE AccId = @p0", accId)).Split(':');
+                if (hash.Length == 2 ? SaltedHash(password, Convert.FromBase64String(hash[0])) == string.Join(":", hash) : hash[0] == Hash(password))
+                {
+                    Db.Execute("UPDATE Account SET PasswordHash = @p1 WHERE AccId = @p0; DELETE FROM PasswordReset WHERE AccId = @p0", accId, SaltedHash(password));
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>A salted PBKDF2 (SHA-256) hash, "salt:hash" in Base64, with a new salt when none is given.</summary>
+        private static string SaltedHash(string password, byte[] salt = null)
+        {
+            if (salt == null)
+            {
+                salt = new byte[16];
+                using (var random = RandomNumberGenerator.Create())
+                {
+                    random.GetBytes(salt);
+                }
+            }
+            using (var pbkdf2 = new Rfc2898DeriveBytes(password, salt, 10000, HashAlgorithmName.SHA256))
+            {
+                return Convert.ToBase64String(salt) + ":" + Convert.ToBase64String(pbkdf2.GetBytes(32));
+            }
+        }
+
+        /// <summary>The unsalted SHA-256 that earlier passwords were stored as.</summary>
         private static string Hash(string password)
         {
             using (var sha = SHA256.Create())

@@ -12,7 +12,6 @@ namespace Claimdi.WCF.Consumer
         {
             Authorize();
             GetLanguageCode();
-            _authenStatus = true;
         }
 
         public BaseResult<APICarsResponse> GetCars(string accId)

@@ -11,7 +11,6 @@ namespace Claimdi.WCF.Consumer
     {
         public ILertU() {
             Authorize();
-            _authenStatus = true;
         }
 
         public BaseResult<ILertUResponse> LertRoadSide(ILertURequest request)

@@ -283,7 +283,7 @@ namespace Claimdi.WCF.Consumer
             {
                 AccountProfileLogic accountProfileLogic = new AccountProfileLogic();
                 returnResult = accountProfileLogic.Subscribe(request);
-                returnResult = accountProfileLogic.SubscribeLog(request);
+                accountProfileLogic.SubscribeLog(request);
             }
             else
             {

@@ -1,3 +1,5 @@
+using System.Security.Cryptography;
+using System.Text;
 using Xunit;
 
 namespace Claimdi.Tests;
@@ -19,6 +21,8 @@ public class AccountTests(SiteFixture site)
         var signin = site.Post("user/signin", new { Email = email, Password = "pw-1" });
         Assert.Equal(signup.Result().Str("AccId"), signin.Result().Str("AccId"));
         Assert.Equal("401", site.Post("user/signin", new { Email = email, Password = "wrong" }).Status());
+        string unsalted = Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes("pw-1"))).ToLowerInvariant();
+        Assert.DoesNotContain(unsalted, File.ReadAllText(Path.Combine(site.Site, "App_Data", "claimdi.db")));
     }
 
     [Fact]
@@ -85,6 +89,8 @@ public class AccountTests(SiteFixture site)
         site.Post("user/signup", new { Email = email, Password = "pw-1", FirstName = "S" });
         Assert.Equal("200", site.Post("user/forgot_password", new { Email = email }).Status());
         string password = site.LastMailTo(email)!.Split(": ").Last().Trim();
+        Assert.Equal("200", site.Post("user/signin", new { Email = email, Password = password }).Status());
+        Assert.Equal("200", site.Post("user/forgot_password", new { Email = email }).Status());
         Assert.Equal("200", site.Post("user/signin", new { Email = email, Password = password }).Status());
         Assert.Equal("404", site.Post("user/forgot_password", new { Email = NewEmail() }).Status());
     }

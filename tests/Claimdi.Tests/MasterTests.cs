@@ -33,6 +33,7 @@ public class MasterTests(SiteFixture site)
         Assert.Contains(old.Result().GetProperty("PictureTypes").EnumerateArray(), t => t.Str("Id") == "PT05");
 
         Assert.Equal("200", site.Post("master/sync", new { DeviceType = "android", Version = "2.0.0" }).Status());
+        Assert.Equal("200", site.Post("master/sync", new { DeviceType = "iOS", Version = "10.0" }).Status());
         Assert.Equal("200", site.Post("master/sync_quavemex", new { DeviceType = "iOS", Version = "1.0.0" }).Status());
         Assert.Equal("409", site.Post("master/sync_cpy", new { DeviceType = "android", Version = "0.9.0" }).Status());
     }

@@ -103,8 +103,8 @@ public sealed class SiteFixture : IDisposable
 
     public string AddCar(string accId, string registration, string policyEndDate = "2099-12-31 00:00:00", string insurerId = "INS01")
     {
-        Post("carinfo/car", new { AccId = accId, CarRegis = registration, ProvinceId = "10", CarTypeId = "CT01", PolicyNo = "POL-" + registration, InsurerId = insurerId, PolicyEndDate = policyEndDate });
-        return Get("carinfo/cars/" + accId).Result().GetProperty("Cars").EnumerateArray().First(c => c.Str("CarRegis") == registration).Str("CarId");
+        Post("carinfo/car", new { AccId = accId, CarRegis = registration, ProvinceId = "10", CarTypeId = "CT01", PolicyNo = "POL-" + registration, InsurerId = insurerId, PolicyEndDate = policyEndDate }, Key);
+        return Get("carinfo/cars/" + accId, Key).Result().GetProperty("Cars").EnumerateArray().First(c => c.Str("CarRegis") == registration).Str("CarId");
     }
 
     /// <summary>The decoded text of the latest mail to the address in the mail folder.</summary>

@@ -126,7 +126,7 @@ public class TaskTests(SiteFixture site)
         string cargoId = site.Post("cargo/add_task_cargo", new { AccId = biker, AccidentDate = "2026-12-09 08:30:00", PolicyNo = "CG-3", InsurerId = "INS01" }, SiteFixture.Key).Result().Str("TaskId");
         Assert.Equal("200", site.Post("taskbikeinfo/scan_task_qrcode", new { AccId = biker, QRCode = cargoId }).Status());
 
-        Assert.Equal("3กข 3333", site.Get("carinfo/cars/" + biker).Result().GetProperty("Cars").EnumerateArray().Single().Str("CarRegis"));
+        Assert.Equal("3กข 3333", site.Get("carinfo/cars/" + biker, SiteFixture.Key).Result().GetProperty("Cars").EnumerateArray().Single().Str("CarRegis"));
         Assert.Equal(2, site.Get("taskbikeinfo/tasks/" + biker).Result().GetProperty("Tasks").GetArrayLength());
         Assert.Equal(taskId, site.Get($"taskbikeinfo/task?acc_id={biker}&task_id={taskId}").Result().Str("TaskId"));
         Assert.Equal("404", site.Get($"taskbikeinfo/task?acc_id={site.SignUp()}&task_id={taskId}").Status());

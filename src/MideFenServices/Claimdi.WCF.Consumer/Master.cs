@@ -172,10 +172,15 @@ namespace Claimdi.WCF.Consumer
 
             try
             {
-                int requestVersionInt = Convert.ToInt32(requestVersion.Trim().Replace(".", ""));
-                int targerVersionInt = Convert.ToInt32(targetVersion.Trim().Replace(".", ""));
+                int[] requestVersionInt = Array.ConvertAll(requestVersion.Trim().Split('.'), Convert.ToInt32);
+                int[] targerVersionInt = Array.ConvertAll(targetVersion.Trim().Split('.'), Convert.ToInt32);
+                int compare = 0;
+                for (int i = 0; compare == 0 && i < Math.Max(requestVersionInt.Length, targerVersionInt.Length); i++)
+                {
+                    compare = (i < requestVersionInt.Length ? requestVersionInt[i] : 0).CompareTo(i < targerVersionInt.Length ? targerVersionInt[i] : 0);
+                }
 
-                if (!(requestVersionInt < targerVersionInt))
+                if (!(compare < 0))
                 {
                     return true;
                 }

@@ -8,16 +8,17 @@ using System.Linq;
 namespace ClaimDi.DataAccess.Logic.Master.DataAccess
 {
     /// <summary>
-    /// The SQLite database of the site: made from the schema file when its file is new.
+    /// The SQLite database of the site: the schema file (which adds only what is missing) runs on its first use in a start and when its file is new.
     /// Parameters are @p0, @p1, ... in the order given; columns map to properties of the same name.
     /// </summary>
     public static class Db
     {
         public const string DateFormat = "yyyy-MM-dd HH:mm:ss";
+        private static bool hasSchema;
 
         private static SqliteConnection Open()
         {
-            bool isNew = !File.Exists(Configurator.DatabaseFile);
+            bool isNew = !hasSchema || !File.Exists(Configurator.DatabaseFile);
             var connection = new SqliteConnection("Data Source=" + Configurator.DatabaseFile);
             connection.Open();
             if (isNew)
@@ -26,6 +27,7 @@ namespace ClaimDi.DataAccess.Logic.Master.DataAccess
                 {
                     command.ExecuteNonQuery();
                 }
+                hasSchema = true;
             }
             return connection;
         }

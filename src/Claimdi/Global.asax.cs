@@ -28,7 +28,7 @@ namespace Claimdi.WCF.Consumer
             RouteTable.Routes.Add(new ServiceRoute("inspection", new WebServiceHostFactory(), typeof(TaskInspection)));
             RouteTable.Routes.Add(new ServiceRoute("taskinfo", new WebServiceHostFactory(), typeof(TaskInfo)));
             RouteTable.Routes.Add(new ServiceRoute("ilertu", new WebServiceHostFactory(), typeof(ILertU)));
-            RouteTable.Routes.Add(new ServiceRoute("mtiintergration", new WebServiceHostFactory(), typeof(LORRIRIAIntergration)));
+            RouteTable.Routes.Add(new ServiceRoute("mtiintergration", new WebServiceHostFactory(), typeof(MTIIntergration)));
             RouteTable.Routes.Add(new ServiceRoute("taskbikeinfo", new WebServiceHostFactory(), typeof(TaskBikeInfo)));
             RouteTable.Routes.Add(new ServiceRoute("cargo", new WebServiceHostFactory(), typeof(TaskCargo)));
 

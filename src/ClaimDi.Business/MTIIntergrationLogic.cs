@@ -3,9 +3,9 @@ using ClaimDi.DataAccess.Object.API;
 
 namespace ClaimDi.Business
 {
-    public class LORRIRIAIntergrationLogic : BaseLogic
+    public class MTIIntergrationLogic : BaseLogic
     {
-        public LORRIRIAIntergrationLogic() : base("th")
+        public MTIIntergrationLogic() : base("th")
         {
         }
 

@@ -6,7 +6,7 @@ using System.ServiceModel.Web;
 
 namespace Claimdi.WCF.Consumer
 {
-    public class LORRIRIAIntergration : IMTIIntergration
+    public class MTIIntergration : IMTIIntergration
     {
         public BaseResult<APIAccountProfileIdAndCarIdResponse> ValidateK4KProfile(APIAccountProfileIdAndCarIdRequest request)
         {
@@ -14,7 +14,7 @@ namespace Claimdi.WCF.Consumer
 
             try
             {
-                var logic = new ClaimDi.Business.LORRIRIAIntergrationLogic();
+                var logic = new ClaimDi.Business.MTIIntergrationLogic();
                 ret = logic.ValidateK4KProfile(request);
             }
             catch (Exception ex)

@@ -23,7 +23,7 @@ namespace ClaimDi.Business
             return SignUp(request, "ClaimDi");
         }
 
-        public BaseResult<APIAccountSignupResponse> SingUpFenrifen(APIAccountSignupFenrifenRequest request)
+        public BaseResult<APIAccountSignupResponse> SingUpQuavemex(APIAccountSignupQuavemexRequest request)
         {
             return SignUp(request, "Fenrifen");
         }

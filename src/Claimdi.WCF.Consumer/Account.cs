@@ -310,7 +310,7 @@ namespace Claimdi.WCF.Consumer
             return returnResult;
         }
 
-        public BaseResult<APIAccountSignupResponse> SignupFenrifen(APIAccountSignupFenrifenRequest request)
+        public BaseResult<APIAccountSignupResponse> SignupQuavemex(APIAccountSignupQuavemexRequest request)
         {
             BaseResult<APIAccountSignupResponse> returnResult = new BaseResult<APIAccountSignupResponse>();
 
@@ -319,7 +319,7 @@ namespace Claimdi.WCF.Consumer
                 if (_authenStatus == true)
                 {
                     AccountProfileLogic accountProfileLogic = new AccountProfileLogic();
-                    returnResult = accountProfileLogic.SingUpFenrifen(request);
+                    returnResult = accountProfileLogic.SingUpQuavemex(request);
                 }
                 else
                 {

@@ -58,7 +58,7 @@ namespace Claimdi.WCF.Consumer
         BaseResult<Boolean?> SignOut(APISignOut SignOut);
         [OperationContract]
         [WebInvoke(Method = "POST", UriTemplate = "/signup_quavemex", ResponseFormat = WebMessageFormat.Json, RequestFormat = WebMessageFormat.Json)]
-        BaseResult<APIAccountSignupResponse> SignupFenrifen(APIAccountSignupFenrifenRequest request);
+        BaseResult<APIAccountSignupResponse> SignupQuavemex(APIAccountSignupQuavemexRequest request);
 
         [OperationContract]
         [WebInvoke(Method = "POST", UriTemplate = "/signup_cpy", ResponseFormat = WebMessageFormat.Json, RequestFormat = WebMessageFormat.Json)]

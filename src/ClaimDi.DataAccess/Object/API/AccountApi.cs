@@ -14,7 +14,7 @@ namespace ClaimDi.DataAccess.Object.API
         public string Tel { get; set; }
     }
 
-    public class APIAccountSignupFenrifenRequest : APIAccountSignupRequest
+    public class APIAccountSignupQuavemexRequest : APIAccountSignupRequest
     {
     }
 

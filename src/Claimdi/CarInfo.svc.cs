@@ -22,8 +22,8 @@ namespace Claimdi.WCF.Consumer
             {
                 if (_authenStatus == true)
                 {
-                    CarInfoLogic tokenLogic = new CarInfoLogic(_language);
-                    returnResult = tokenLogic.GetCarsByAccId(accId);
+                    CarInfoLogic carInfoLogic = new CarInfoLogic(_language);
+                    returnResult = carInfoLogic.GetCarsByAccId(accId);
                 }
                 else
                 {

@@ -43,9 +43,9 @@ namespace Claimdi.WCF.Consumer
             {
                 if (_authenStatus == true)
                 {
-                    Service iLevelU = new Service();
+                    Service iLertUService = new Service();
                     ILertULogic iLertULogic = new ILertULogic();
-                    returnResult = iLertULogic.AddILertULogAccident(request, iLevelU);
+                    returnResult = iLertULogic.AddILertULogAccident(request, iLertUService);
                 }
                 else
                 {

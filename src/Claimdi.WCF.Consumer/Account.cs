@@ -186,7 +186,7 @@ namespace Claimdi.WCF.Consumer
                 if (_authenStatus == true)
                 {
                     HttpContext context = HttpContext.Current;
-                    string accId = Convert.ToString(context.Request["acc_id"]);
+                    string accId = context.Request["acc_id"];
 
                     HttpPostedFile picture = null;
                     if (context.Request.Files.Count > 0)
@@ -199,7 +199,7 @@ namespace Claimdi.WCF.Consumer
                         returnResult.StatusCode = "405";
                         returnResult.Message = "The image AccId is required.";
                     }
-                    else if (picture.ContentType.ToString() != "image/jpeg")
+                    else if (picture.ContentType != "image/jpeg")
                     {
                         returnResult.StatusCode = "406";
                         returnResult.Message = "The MimeType image file invalid";
@@ -209,9 +209,8 @@ namespace Claimdi.WCF.Consumer
                         Stream inputStream = picture.InputStream;
                         string imageProfile = Configurator.ImageProfile;
                         string profileImagePath = "AccountProfile/";
-                        string imageLink = "";
                         byte[] imgBytes = ImageTransformer.RealStreamToBytes(inputStream);
-                        imageLink = Anywhere2Go.Library.Upload.UploadImage.UploadAccount(imgBytes, accId, imageProfile, profileImagePath, "");
+                        string imageLink = Anywhere2Go.Library.Upload.UploadImage.UploadAccount(imgBytes, accId, imageProfile, profileImagePath, "");
 
                         AccountProfileLogic accountProfileLogic = new AccountProfileLogic();
                         returnResult = accountProfileLogic.SaveUserImageAccountProfile(accId, imageLink);

@@ -38,26 +38,25 @@ namespace Claimdi.WCF.Consumer
                 {
                     APIPolicyUploadImage request = new APIPolicyUploadImage();
                     HttpContext context = HttpContext.Current;
-                    var customKey = HttpContext.Current.User.Identity.Name;
                     //Form-data fields  
-                    request.TaskId = Convert.ToString(context.Request["task_id"]);
-                    request.PictureTypeId = Convert.ToString(context.Request["picture_type_id"]);
+                    request.TaskId = context.Request["task_id"];
+                    request.PictureTypeId = context.Request["picture_type_id"];
                     
                     if (context.Request["picture_parent_id"] != null)
                     {
                         request.PictureParentId = Convert.ToInt32(context.Request["picture_parent_id"]);
                     }
-                    request.PictureDesc = Convert.ToString(context.Request["picture_desc"]);
-                    request.Latitude = Convert.ToString(context.Request["latitude"]);
-                    request.Longitude = Convert.ToString(context.Request["longitude"]);
+                    request.PictureDesc = context.Request["picture_desc"];
+                    request.Latitude = context.Request["latitude"];
+                    request.Longitude = context.Request["longitude"];
                     if (context.Request["sequence"] != null)
                     {
                         request.Sequence = Convert.ToInt32(context.Request["sequence"]);
                     }
-                    request.DamageLevelCode = Convert.ToString(context.Request["damage_level_code"]);
-                    request.PictureName = Convert.ToString(context.Request["picture_name"]);
-                    request.PictureToken = Convert.ToString(context.Request["picture_token"]);
-                    request.PictureDateTaken = Convert.ToString(context.Request["picture_date_taken"]);
+                    request.DamageLevelCode = context.Request["damage_level_code"];
+                    request.PictureName = context.Request["picture_name"];
+                    request.PictureToken = context.Request["picture_token"];
+                    request.PictureDateTaken = context.Request["picture_date_taken"];
                    
                     HttpPostedFile file = null;
                     if (context.Request.Files.Count > 0)
@@ -84,7 +83,7 @@ namespace Claimdi.WCF.Consumer
                     }
                     else
                     {
-                        DateTime? datetaken = new DateTime?(!string.IsNullOrEmpty(request.PictureDateTaken) ? Anywhere2Go.Library.DateExtension.ConvertStringToDateTime(request.PictureDateTaken, "yyyy-MM-dd HH:mm:ss").Value : DateTime.Now);
+                        DateTime? datetaken = !string.IsNullOrEmpty(request.PictureDateTaken) ? Anywhere2Go.Library.DateExtension.ConvertStringToDateTime(request.PictureDateTaken, "yyyy-MM-dd HH:mm:ss").Value : DateTime.Now;
                         var watermarkImage = System.Web.Hosting.HostingEnvironment.MapPath("~/Watermark/watermark_default_v2.png");
                         ImageAddWaterMark img = new ImageAddWaterMark(watermarkImage, datetaken, "1");
                         Stream imageStream = file.InputStream;
@@ -130,7 +129,7 @@ namespace Claimdi.WCF.Consumer
                             TaskPicture taskPic = logic.GetTaskPicture(request.TaskId, request.PictureTypeId);
                             if (taskPic != null)
                             {
-                                pictureid = logic.GetTaskPicture(request.TaskId, request.PictureTypeId).PictureId;
+                                pictureid = taskPic.PictureId;
                             }
                         }
 
